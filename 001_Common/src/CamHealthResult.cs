@@ -15,7 +15,8 @@ public enum ExecutionClientInterface
 {
     StreamProxyClient,
     StreamProxyServer,
-    API
+    API,
+    NoAuth
 }
 
 public enum FileAgeType

@@ -93,4 +93,13 @@ public static class GlobalExtensions
         var timeZone = TimeZoneInfo.FindSystemTimeZoneById(tz);
         return TimeZoneInfo.ConvertTimeFromUtc(@this.ToUniversalTime(), timeZone);
     }
+
+    public static bool IsNotNullOrEmpty(this string @this) => !string.IsNullOrEmpty(@this);
+
+    public static bool DoesntStartsWith(this string @this, string prefix) => !@this.StartsWith(prefix);
+
+    /// <summary>
+    /// Exact parse of a folder or file name in the given format, invariant culture.
+    /// </summary>
+    public static DateTime ParseAsDateTime(this string @this, string format) => DateTime.ParseExact(@this, format, CultureInfo.InvariantCulture);
 }

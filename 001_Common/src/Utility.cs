@@ -5,6 +5,8 @@ using Flurl.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Buffers.Binary;
+using System.Net;
 using System.Net.Http.Headers;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -95,13 +97,24 @@ public class Utility
 
     public static List<string> GetIPRange(string cidr)
     {
-        return new List<string>();
+        var parts = cidr.Split('/');
+        uint address = BinaryPrimitives.ReadUInt32BigEndian(IPAddress.Parse(parts[0]).GetAddressBytes());
+        int hostBits = 32 - (parts.Length > 1 ? int.Parse(parts[1]) : 32);
+        ulong first = hostBits == 32 ? 0 : address >> hostBits << hostBits;
+        var range = new List<string>();
+        for (ulong i = 0; i < 1UL << hostBits; i++)
+        {
+            var bytes = new byte[4];
+            BinaryPrimitives.WriteUInt32BigEndian(bytes, (uint)(first + i));
+            range.Add(new IPAddress(bytes).ToString());
+        }
+        return range;
     }
     public static async Task<DateTime> ServerTime(string TimeZone = "Asia/Kolkata")
     {
         // Only API clients fetch remote time; any failed status or other client falls back to
         // local clock.
-        if (ExecutionClient is ExecutionClientInterface.api_call)
+        if (ExecutionClient is ExecutionClientInterface.API)
         {
             var url = "https://time-bridge.example/timezone/" + TimeZone;
             var res = await url.AllowAnyHttpStatus().GetAsync();
@@ -121,11 +134,11 @@ public class Utility
         {
             appKey = appKey,
             appSecret = appSecret,
-        }).GetJsonAsync<dynamic>();
+        }).ReceiveJson<JsonObject>();
 
         // Throws if the response has no data.accessToken, for example when the key or secret is
         // rejected.
-        return res.data.accessToken.ToString();
+        return res["data"]["accessToken"].ToString();
 
     }
 }

@@ -133,7 +133,7 @@ namespace CamStreamProxy
                 var processName = stream.ExecutableProcessName;
 
                 var ffmpegFileInfo = new FileInfo(
-                    Path.Combine(AppDomain.CurrentDomain.BaseDirectory, processName + ".exe"));
+                    Path.Combine(AppDomain.CurrentDomain.BaseDirectory, processName + (OperatingSystem.IsWindows() ? ".exe" : "")));
 
                 if (Vars.ExecuteMode == ExecuteMode.Server)
                 {
@@ -142,7 +142,7 @@ namespace CamStreamProxy
                         AppDomain.CurrentDomain.BaseDirectory, 
                         "cam-services",
                         stream.Name,
-                        processName + ".exe"));
+                        processName + (OperatingSystem.IsWindows() ? ".exe" : "")));
                 }
 
 
