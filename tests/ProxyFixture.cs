@@ -31,10 +31,13 @@ public abstract class ProxyFixture : IDisposable
 
     public virtual void Dispose()
     {
-        foreach (var p in Process.GetProcesses().Where(m => m.ProcessName.StartsWith("cam-encoder-t-")))
+        foreach (var p in Process.GetProcesses())
         {
-            p.Kill(true);
-            p.WaitForExit();
+            try
+            {
+                if (p.ProcessName.StartsWith("cam-encoder-t-")) p.Kill(true);
+            }
+            catch (InvalidOperationException) { }
         }
         Vars.CenterId = Vars.CenterName = Vars.CamName = null;
         Vars.ExecuteMode = default;

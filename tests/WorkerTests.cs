@@ -21,7 +21,7 @@ public class WorkerTests : ProxyFixture
         AddCamera("t-client");
         AddCamera("t-client-off", enabled: false);
         AddCamera("t-client-static", staticIp: true);
-        var host = StartWorker(Flags("--mode", "client-memory", "--id", "TESTCENTRE", "--ffmpeg", encoder));
+        using var host = StartWorker(Flags("--mode", "client-memory", "--id", "TESTCENTRE", "--ffmpeg", encoder));
 
         var stream = Assert.Single(Vars.Streams);
         Assert.Equal("t-client", stream.Name);
@@ -48,7 +48,7 @@ public class WorkerTests : ProxyFixture
         camera.StartTime = new TimeOnly(1);
         camera.EndTime = TimeOnly.MaxValue;
         db.Context.SaveChanges();
-        var host = StartWorker(Flags("--mode", "client-memory", "--id", "TESTCENTRE", "--ffmpeg", encoder));
+        using var host = StartWorker(Flags("--mode", "client-memory", "--id", "TESTCENTRE", "--ffmpeg", encoder));
         var stream = Assert.Single(Vars.Streams);
         WaitFor(() => stream.ProcessId != 0 && stream.ProcessExists);
         Assert.False(stream.TimeOff);
@@ -64,7 +64,7 @@ public class WorkerTests : ProxyFixture
     {
         AddCamera("t-server");
         var live = Path.Combine(temp, "live");
-        var host = StartWorker(Flags("--mode", "server", "--camName", "t-server", "--liveOutput", live, "--ffmpeg", encoder));
+        using var host = StartWorker(Flags("--mode", "server", "--camName", "t-server", "--liveOutput", live, "--ffmpeg", encoder));
 
         var stream = Assert.Single(Vars.Streams);
         Assert.Equal(Path.Combine(live, "t-server", "index.m3u8"), stream.PublishUrl);
