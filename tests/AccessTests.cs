@@ -85,7 +85,7 @@ public class AccessTests
         db.SetUserContext("centre@mail.example");
         Assert.Equal(new[] { "test-pilot" }, db.GetSchemes().Select(m => m.Name));
         Assert.Equal(new[] { "cam-21" }, db.GetCameras(21).Select(m => m.Id));
-        Assert.Empty(db.GetCameras(11).Where(m => m.Tags != "archived"));
+        Assert.Empty(db.GetCameras(11));
     }
 
     [Fact]

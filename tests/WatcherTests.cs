@@ -1,4 +1,5 @@
 using CamStreamProxy;
+using Common;
 using Flurl.Http.Testing;
 
 namespace Tests;
@@ -117,6 +118,24 @@ public class WatcherTests : ProxyFixture
         await hourLong.CoolingModeCheck(stream);
         Assert.Equal(expected, stream.CoolingMode);
         Assert.Equal(!expected, stream.ProcessExists);
+    }
+
+    [Fact]
+    public async Task AFailedPassIsCaughtAndTheNextPassRuns()
+    {
+        ClientStream(out var watcher);
+        Utility.ExecutionClient = ExecutionClientInterface.API;
+        try
+        {
+            http.ForCallsTo("https://time-bridge.example/*").SimulateTimeout();
+            await watcher.StartAsync(CancellationToken.None);
+            WaitFor(() => http.CallLog.Count(m => m.Request.Verb == HttpMethod.Put) == 2);
+            await watcher.StopAsync(CancellationToken.None);
+        }
+        finally
+        {
+            Utility.ExecutionClient = default;
+        }
     }
 
     [Fact]

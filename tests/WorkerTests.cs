@@ -13,6 +13,10 @@ public class WorkerTests : ProxyFixture
         Assert.Equal("client-memory", CmdFlags.Parse(new[] { "--mode", "client-memory", "--id", "X" }).mode);
         var defaults = CmdFlags.Parse(new string[0]);
         Assert.Equal(("client", "ffmpeg.exe", 60), (defaults.mode, defaults.ffmpegBinary, defaults.coolingPeriod));
+        Assert.Null(CmdFlags.Parse(new[] { "--bogus" }));
+        var exitCode = Environment.ExitCode;
+        Environment.ExitCode = 0;
+        Assert.Equal(1, exitCode);
     }
 
     [Fact]
@@ -78,5 +82,10 @@ public class WorkerTests : ProxyFixture
 
         await host.StopAsync();
         Assert.False(stream.ProcessExists);
+
+        var orphan = AddCamera("t-orphan");
+        orphan.TrainingCenterId = null;
+        db.Context.SaveChanges();
+        Assert.Equal("t-orphan", new Worker(db, null, Flags("--mode", "server", "--camName", "t-orphan", "--liveOutput", live, "--ffmpeg", encoder)).Streams.Single().Name);
     }
 }

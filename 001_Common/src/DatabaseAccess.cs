@@ -190,7 +190,7 @@ namespace Common
         {
             var access = accessibleObjects(userEmail);
             List<Camera> validCams = isSuperAdmin || access.Centers.Contains(CenterId) ? context.Cameras.Where(m => m.Enabled == true && m.TrainingCenterId == CenterId).ToList() : new List<Camera>();
-            var archivedCams = context.ArchivedCams.Where(m => m.TrainingCenterId == CenterId).Select(m => new Camera()
+            var archivedCams = context.ArchivedCams.Where(m => (isSuperAdmin || access.Centers.Contains(CenterId)) && m.TrainingCenterId == CenterId).Select(m => new Camera()
             {
                 Id = m.CameraId,
                 Name = m.CamName,

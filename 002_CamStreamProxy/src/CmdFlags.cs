@@ -22,15 +22,20 @@ public class CmdFlags
     public int coolingPeriod { get; set; }
     public static CmdFlags Parse(string[] args)
     {
-        // Parse errors and --help are reported by the default parser, but Value is then null and
-        // the mode check below throws a NullReferenceException.
+        // Parse errors and --help are reported by the default parser; Value is then null and the
+        // program exits, with code 1 for errors.
         var result = CommandLine.Parser.Default.ParseArguments<CmdFlags>(args);
 
         var flags = result.Value;
+        if (flags == null)
+        {
+            Environment.ExitCode = result.Errors.IsHelp() || result.Errors.IsVersion() ? 0 : 1;
+            return null;
+        }
 
-        // Only server mode checks its arguments; client modes may run without camName or
-        // liveOutput.
-        if (flags.mode == "server")
+        // Every mode but the two client modes runs as server and checks its arguments; client
+        // modes may run without camName or liveOutput.
+        if (flags.mode != "client" && flags.mode != "client-memory")
         {
             if (string.IsNullOrEmpty(flags.ffmpegBinary) || string.IsNullOrEmpty(flags.camName) || string.IsNullOrEmpty(flags.outputFolder))
             {

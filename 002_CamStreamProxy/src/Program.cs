@@ -10,6 +10,7 @@ class Program
     private static void Main(string[] args)
     {
         CmdFlags Flags = CmdFlags.Parse(args);
+        if (Flags == null) return;
 
         
 

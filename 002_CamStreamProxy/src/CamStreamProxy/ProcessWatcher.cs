@@ -48,16 +48,16 @@ namespace CamStreamProxy
                     await PostHealthCheck();
 
 
-                    // The async lambda becomes async void: ForEach does not wait, passes for
-                    // different streams overlap, and exceptions thrown there skip the catch below.
-                    Vars.Streams.ForEach(async stream =>
+                    // Streams are checked one after another and the pass waits for them, so a
+                    // failed check ends up in the catch below.
+                    foreach (var stream in Vars.Streams)
                     {
 
                       
 
                         await CoolingModeCheck(stream);
                         await FrameCheck(stream);
-                    });
+                    }
 
 
 
@@ -80,15 +80,15 @@ namespace CamStreamProxy
         public async Task CoolingModeCheck(Stream stream)
         {
 
-            // Time is taken from the server clock in Asia/Kolkata, but the windows are built from
-            // the local DateTime.Today.
+            // Time is taken from the server clock in Asia/Kolkata, and the windows are built on
+            // that time's date.
             var time = await Utility.ServerTime("Asia/Kolkata");
 
             var ConfiguredCoolingPeriods =
             Enumerable.Range(1, 23).Select(m => (new
             {
-                start = DateTime.Today.AddHours(m),
-                end = DateTime.Today.AddHours(m).AddSeconds(Flags.coolingPeriod)
+                start = time.Date.AddHours(m),
+                end = time.Date.AddHours(m).AddSeconds(Flags.coolingPeriod)
             }));
 
 
@@ -191,7 +191,7 @@ namespace CamStreamProxy
         {
 
             // Server mode never reports health.
-            if (Flags.mode == "server") return; 
+            if (Vars.ExecuteMode == ExecuteMode.Server) return; 
 
             try
             {
@@ -226,7 +226,7 @@ namespace CamStreamProxy
         {
 
             // Server mode skips the path check and always reports the path as present.
-            if (Flags.mode == "server") return true;
+            if (Vars.ExecuteMode == ExecuteMode.Server) return true;
 
             try
             {

@@ -95,8 +95,8 @@ namespace CamStreamProxy
                             AdditionalDetails = new CamAdditionalDetails
                             {
                                 CenterId = camera.TrainingCenterId ?? 0,
-                                CenterName = trainingCenter.CenterName,
-                                CenterUID = trainingCenter.Uid,
+                                CenterName = trainingCenter?.CenterName,
+                                CenterUID = trainingCenter?.Uid,
                             },
                             CWD = Path.Combine(cmdFlags.outputFolder, camera.Id)
                         }
