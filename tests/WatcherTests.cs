@@ -12,6 +12,7 @@ public class WatcherTests : ProxyFixture
 
     public override void Dispose()
     {
+        Utility.ExecutionClient = default;
         http.Dispose();
         base.Dispose();
     }
@@ -125,17 +126,10 @@ public class WatcherTests : ProxyFixture
     {
         ClientStream(out var watcher);
         Utility.ExecutionClient = ExecutionClientInterface.API;
-        try
-        {
-            http.ForCallsTo("https://time-bridge.example/*").SimulateTimeout();
-            await watcher.StartAsync(CancellationToken.None);
-            WaitFor(() => http.CallLog.Count(m => m.Request.Verb == HttpMethod.Put) == 2);
-            await watcher.StopAsync(CancellationToken.None);
-        }
-        finally
-        {
-            Utility.ExecutionClient = default;
-        }
+        http.ForCallsTo("https://time-bridge.example/*").SimulateTimeout();
+        await watcher.StartAsync(CancellationToken.None);
+        WaitFor(() => http.CallLog.Count(m => m.Request.Verb == HttpMethod.Put) == 2);
+        await watcher.StopAsync(CancellationToken.None);
     }
 
     [Fact]
