@@ -29,8 +29,7 @@ namespace Common
         {
             DbContextOptionsBuilder<LorvetixCamStreamsContext> optionsBuilder = new DbContextOptionsBuilder<LorvetixCamStreamsContext>();
             optionsBuilder.UseSqlServer(connectionString);
-            LorvetixCamStreamsContext context = new LorvetixCamStreamsContext(optionsBuilder.Options);
-            return context;
+            return new LorvetixCamStreamsContext(optionsBuilder.Options);
         }
         public void SetUserContext(string email)
         {
@@ -228,8 +227,7 @@ namespace Common
             if (allowed)
             {
                 string env = "prod";
-                var dir = context.RecordingPaths.Where(m => m.Active == true).Where(m => m.Env == env).Select(m => Path.Combine(m.Path, centerId.ToString(), camId)).ToList();
-                return dir;
+                return context.RecordingPaths.Where(m => m.Active == true).Where(m => m.Env == env).Select(m => Path.Combine(m.Path, centerId.ToString(), camId)).ToList();
             }
             return new List<string>();
         }

@@ -196,7 +196,7 @@ namespace CamStreamProxy
             try
             {
 
-                var m = await $"{Vars.ServerUrl}/admin/center/stream-proxy-health/{Vars.CenterId}"
+                await $"{Vars.ServerUrl}/admin/center/stream-proxy-health/{Vars.CenterId}"
                           .WithOAuthBearerToken(Vars.admin_token)
                           .AllowAnyHttpStatus()
                           .PutAsync();

@@ -123,9 +123,7 @@ namespace CamStreamProxy
 
             Func<string, bool> process_exists = (string name) =>
             {
-                var proces = Process.GetProcessesByName("cam-encoder-" + name);
-
-                return proces.Any();
+                return Process.GetProcessesByName("cam-encoder-" + name).Any();
             };
 
             streams.ForEach(stream =>
