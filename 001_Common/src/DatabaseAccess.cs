@@ -218,8 +218,8 @@ namespace Common
         public List<string> GetRecordingPaths(string camId, int centerId)
         {
             var access = accessibleObjects(userEmail);
-            var Camera = context.Cameras.FirstOrDefault(m => m.Id == camId);
-            bool cameraInCenter = (Camera != null && Camera.TrainingCenterId == centerId)
+            var camera = context.Cameras.FirstOrDefault(m => m.Id == camId);
+            bool cameraInCenter = (camera != null && camera.TrainingCenterId == centerId)
                 || context.ArchivedCams.Any(m => m.CameraId == camId && m.TrainingCenterId == centerId)
                 || context.ArchivedCamRecordings.Any(m => m.CameraId == camId && m.CenterId == centerId);
             bool allowed = cameraInCenter && (isSuperAdmin || access.Centers.Contains(centerId));

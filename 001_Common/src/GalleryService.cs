@@ -42,8 +42,8 @@ public class GalleryService
                 {
                     // Files must start with the date string, so a folder name and file prefix out
                     // of step yield nothing.
-                    var fileNames = Directory.GetFiles(path, "" + date + "*.mp4", SearchOption.AllDirectories).Select(m => new FileInfo(m));
-                    recordings.AddRange(fileNames);
+                    var files = Directory.GetFiles(path, "" + date + "*.mp4", SearchOption.AllDirectories).Select(m => new FileInfo(m));
+                    recordings.AddRange(files);
                 }
             }
         );
@@ -66,8 +66,8 @@ public class GalleryService
             {
                 if (Directory.Exists(path))
                 {
-                    var fileNames = Directory.GetDirectories(path, "*.*", SearchOption.TopDirectoryOnly).Select(m => new DirectoryInfo(m));
-                    days.AddRange(fileNames);
+                    var dayFolders = Directory.GetDirectories(path, "*.*", SearchOption.TopDirectoryOnly).Select(m => new DirectoryInfo(m));
+                    days.AddRange(dayFolders);
                 }
             }
         );
