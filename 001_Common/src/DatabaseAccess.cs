@@ -83,7 +83,7 @@ namespace Common
                 CompanyName = b.b.c2.Name,
                 Scheme = s.Name,
                 SchemeSortOrder = s.Sort
-            }).ToList<AllCameras>();
+            }).ToList();
         }
 
         public List<Camera> AllCameras()
@@ -107,7 +107,7 @@ namespace Common
             {
                 schemes = schemes.Where(m => m.DoesntStartsWith("test")).ToArray();
             }
-            var allcameralist = AllCameraView().Where(predicate).ToList<Common.Repositories.AllCameras>();
+            var allcameralist = AllCameraView().Where(predicate).ToList();
             accessibleObjects.Schemes = allcameralist.Select(m => m.Scheme).Distinct().ToArray();
             accessibleObjects.Companies = allcameralist.Select(m => m.CompanyId).Distinct().ToArray();
             accessibleObjects.Centers = allcameralist.Select(m => m.CenterId).Distinct().ToArray();
@@ -117,14 +117,14 @@ namespace Common
         List<Scheme> GetSchemesForCompanies(int[] companyIds)
         {
             return context.SchemeCompanyMappings.Where(m => companyIds.Contains(m.CompanyId)).Select(m => m.SchemeName).Distinct().
-                Join(context.Schemes, m => m, n => n.Name, (m, n) => n).ToList<Scheme>() ?? (new List<Scheme>());
+                Join(context.Schemes, m => m, n => n.Name, (m, n) => n).ToList();
         }
 
         List<Scheme> GetSchemesForTrainingCenters(int[] centerIds)
         {
             var companyIds = context.TrainingCenters.Where(m => centerIds.Contains(m.Id)).Select(m => m.CompanyId).Distinct();
             return context.SchemeCompanyMappings.Where(m => companyIds.Contains(m.CompanyId)).Select(m => m.SchemeName).Distinct().
-                Join(context.Schemes, m => m, n => n.Name, (m, n) => n).ToList<Scheme>() ?? (new List<Scheme>());
+                Join(context.Schemes, m => m, n => n.Name, (m, n) => n).ToList();
         }
 
         public List<string> GetDistricts(int CompanyId)
@@ -151,7 +151,7 @@ namespace Common
                 {
                     Id = n.Id,
                     Name = n.Name
-                }).ToList<Company>();
+                }).ToList();
         }
 
         public List<TrainingCenter> GetTrainingCenters(string Scheme, int CompanyId, string District)

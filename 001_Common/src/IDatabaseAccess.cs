@@ -16,7 +16,7 @@ public interface IDatabaseAccess
       string Scheme, int CompanyId, string District);
     List<Camera> GetCameras(int CenterId);
     List<Camera> AllCameras();
-    List<Common.Repositories.AllCameras> GetAllCamerasView();
+    List<AllCameras> GetAllCamerasView();
     List<string> GetRecordingPaths(string camId, int centerId);
     Camera GetCameraById(string camId);
     /// <summary>

@@ -21,7 +21,7 @@ class Program
         {
             // Only when no id is passed is the centre id read from the console and the mode set; a
             // client started with --id leaves ExecuteMode at its default value.
-            if (Flags?.centerUID == null)
+            if (Flags.centerUID == null)
             {
 
 
@@ -46,8 +46,8 @@ class Program
 
         // These statics are set before the host is built so that Logger and the workers read them
         // from the first cycle onward.
-        CamStreamProxy.Vars.CenterId = Flags?.centerUID;
-        CamStreamProxy.Vars.CamName = Flags?.camName;
+        CamStreamProxy.Vars.CenterId = Flags.centerUID;
+        CamStreamProxy.Vars.CamName = Flags.camName;
 
         var builder = Host.CreateApplicationBuilder(args);
 

@@ -85,11 +85,11 @@ namespace CamStreamProxy
             var time = await Utility.ServerTime("Asia/Kolkata");
 
             var ConfiguredCoolingPeriods =
-            Enumerable.Range(1, 23).Select(m => (new
+            Enumerable.Range(1, 23).Select(m => new
             {
                 start = time.Date.AddHours(m),
                 end = time.Date.AddHours(m).AddSeconds(Flags.coolingPeriod)
-            }));
+            });
 
 
 

@@ -90,12 +90,12 @@ public class Worker : WorkerBase
 
                         }
 
-                        if ((valid))
+                        if (valid)
                         {
 
                             // A process with a matching name must already be gone, for example
                             // killed by cooling or a freeze, before a restart.
-                            if (!(stream.ProcessExists))
+                            if (!stream.ProcessExists)
                             {
 
                                 stream.ProcessExecutable.Start(false, Int32.MaxValue);

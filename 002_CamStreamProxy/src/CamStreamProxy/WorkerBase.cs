@@ -90,7 +90,7 @@ namespace CamStreamProxy
                         {
                             Name = camera.Id,
                             SourceUrl = camera.PublicStream,
-                            PublishUrl = Path.Combine(cmdFlags.outputFolder, camera.Id, "index.m3u8") ?? "",
+                            PublishUrl = Path.Combine(cmdFlags.outputFolder, camera.Id, "index.m3u8"),
                             ProcessId = 0,
                             AdditionalDetails = new CamAdditionalDetails
                             {
