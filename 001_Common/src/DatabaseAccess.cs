@@ -188,8 +188,9 @@ namespace Common
         public List<Camera> GetCameras(int CenterId)
         {
             var access = accessibleObjects(userEmail);
-            List<Camera> validCams = isSuperAdmin || access.Centers.Contains(CenterId) ? context.Cameras.Where(m => m.Enabled == true && m.TrainingCenterId == CenterId).ToList() : new List<Camera>();
-            var archivedCams = context.ArchivedCams.Where(m => (isSuperAdmin || access.Centers.Contains(CenterId)) && m.TrainingCenterId == CenterId).Select(m => new Camera()
+            bool allowed = isSuperAdmin || access.Centers.Contains(CenterId);
+            List<Camera> validCams = allowed ? context.Cameras.Where(m => m.Enabled == true && m.TrainingCenterId == CenterId).ToList() : new List<Camera>();
+            var archivedCams = context.ArchivedCams.Where(m => allowed && m.TrainingCenterId == CenterId).Select(m => new Camera()
             {
                 Id = m.CameraId,
                 Name = m.CamName,
